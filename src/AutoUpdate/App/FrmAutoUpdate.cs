@@ -95,7 +95,7 @@ namespace UpdateApp
                 string fileName = node.Attributes["FileName"].Value;
                 bool replace = Convert.ToBoolean(node.Attributes["Replace"].Value);
 
-                string localFile = AppPath + "\\" + fileName;
+                string localFile = Path.Combine(AppPath, fileName);
                 if (replace || !File.Exists(localFile))
                 {
                     DownFileList.Add(fileName);

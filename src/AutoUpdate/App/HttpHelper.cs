@@ -79,6 +79,7 @@ namespace UpdateApp
                 StreamReader reader = new StreamReader(dataStream, encoding);
 
                 responsetext = reader.ReadToEnd();
+                reader.Close();
                 return response.StatusCode;
             }
             catch (Exception)
