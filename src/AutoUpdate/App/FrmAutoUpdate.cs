@@ -194,7 +194,7 @@ namespace UpdateApp
             {
                 Lbl_Down.Visible = Pro_Bar.Visible = true;
                 Lbl_Down.Text = string.Format("下载文件：{0}", pFileName);
-                localFile = AppPath + "\\" + pFileName;
+                localFile = Path.Combine(AppPath, pFileName);
 
                 tempFile = Path.GetTempPath() + Path.GetFileName(pFileName);
                 if (File.Exists(tempFile)) File.Delete(tempFile);

@@ -1,5 +1,7 @@
+using System.Diagnostics;
 using System.IO;
 using System.Text;
+using System.Threading;
 using System.Windows.Forms;
 using NUnit.Framework;
 
@@ -71,6 +73,25 @@ namespace UpdateApp.Tests
             Assert.IsTrue(Show().IsDisposed, "没有参数");
             Assert.IsTrue(Show(Arg("1.0.0.0", TestServer.NothingListening)).IsDisposed, "更新列表不可达");
             Assert.IsTrue(Show(Arg("1.0.1.0", TestServer.Url)).IsDisposed, "版本号一致");
+        }
+
+        [Test]
+        public void UpdateButton_DownloadsIntoAppFolderAndStartsApp()
+        {
+            string marker = Path.Combine(AppPath, "started");
+            File.WriteAllText(AppFile, "#!/bin/sh\ntouch '" + marker + "'\n");
+            Process.Start("chmod", "+x '" + AppFile + "'").WaitForExit();
+            TestServer.Files["/upd_r.txt"] = Encoding.UTF8.GetBytes("新r");
+            TestServer.Files["/sub/upd_n.txt"] = Encoding.UTF8.GetBytes("新n");
+
+            FrmAutoUpdate frm = Show(Arg("1.0.0.0", TestServer.Url));
+            ((Button)UpdateButton(frm)).PerformClick();
+
+            Assert.IsTrue(frm.IsDisposed);
+            Assert.AreEqual("新r", File.ReadAllText(Path.Combine(AppPath, "upd_r.txt")));
+            Assert.AreEqual("新n", File.ReadAllText(Path.Combine(AppPath, "sub", "upd_n.txt")));
+            for (int i = 0; i < 50 && !File.Exists(marker); i++) Thread.Sleep(100);
+            Assert.IsTrue(File.Exists(marker), "AppFile 没有启动");
         }
 
         [Test]
