@@ -14,7 +14,7 @@ namespace UpdateApp
             try
             {
                 if (filePath == "") filePath = getDllPath();
-                FileStream outputStream = new FileStream(filePath + "\\" + fileName, FileMode.Create);
+                FileStream outputStream = new FileStream(Path.Combine(filePath, fileName), FileMode.Create);
                 FtpWebRequest ftpClient;
                 ftpClient = (FtpWebRequest)WebRequest.Create(new Uri(ftpPath + fileName));
                 ftpClient.Method = WebRequestMethods.Ftp.DownloadFile;
