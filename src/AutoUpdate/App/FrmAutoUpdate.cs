@@ -69,7 +69,7 @@ namespace UpdateApp
             CheckDownFile(appNode.SelectSingleNode("UpdateFileList"));
 
             Lbl_Version2.Text += Version2;
-            Btn_Update.Enabled = string.Compare(Version2, Version1) > 0;
+            Btn_Update.Enabled = new Version(Version2) > new Version(Version1);
 
             Opacity = 1;
         }

@@ -14,7 +14,6 @@ namespace UpdateApp
             try
             {
                 if (filePath == "") filePath = getDllPath();
-                FileStream outputStream = new FileStream(Path.Combine(filePath, fileName), FileMode.Create);
                 FtpWebRequest ftpClient;
                 ftpClient = (FtpWebRequest)WebRequest.Create(new Uri(ftpPath + fileName));
                 ftpClient.Method = WebRequestMethods.Ftp.DownloadFile;
@@ -22,6 +21,7 @@ namespace UpdateApp
                 ftpClient.Credentials = new NetworkCredential(userId, pwd);
                 ftpClient.UsePassive = false;//默认true
                 FtpWebResponse response = (FtpWebResponse)ftpClient.GetResponse();
+                FileStream outputStream = new FileStream(Path.Combine(filePath, fileName), FileMode.Create);
                 Stream ftpStream = response.GetResponseStream();
                 int bufferSize = 2048;
                 int readCount;

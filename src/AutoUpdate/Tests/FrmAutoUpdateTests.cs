@@ -21,7 +21,7 @@ namespace UpdateApp.Tests
             File.WriteAllText(Path.Combine(AppPath, "upd_r.txt"), "旧");
             File.WriteAllText(Path.Combine(AppPath, "upd_p.txt"), "旧");
             TestServer.Files["/TestAppUpdateList.xml"] = Encoding.UTF8.GetBytes(
-                "<?xml version=\"1.0\" encoding=\"utf-8\"?><AutoUpdater><TestApp Version=\"1.0.1.0\"><UpdateFileList>" +
+                "<?xml version=\"1.0\" encoding=\"utf-8\"?><AutoUpdater><TestApp Version=\"1.0.10.0\"><UpdateFileList>" +
                 "<File FileName=\"upd_r.txt\" Replace=\"true\"/>" +
                 "<File FileName=\"upd_p.txt\" Replace=\"false\"/>" +
                 "<File FileName=\"sub/upd_n.txt\" Replace=\"false\"/>" +
@@ -54,8 +54,8 @@ namespace UpdateApp.Tests
         [Test]
         public void Load_ComparesVersionsAndListsFiles()
         {
-            FrmAutoUpdate frm = Show(Arg("1.0.0.0", TestServer.Url));
-            Assert.AreEqual("1.0.1.0", frm.Version2);
+            FrmAutoUpdate frm = Show(Arg("1.0.9.0", TestServer.Url));
+            Assert.AreEqual("1.0.10.0", frm.Version2);
             Assert.AreEqual(new[] { "upd_r.txt", "sub/upd_n.txt" }, frm.DownFileList);
             Assert.IsFalse(frm.IsDisposed);
             Assert.IsTrue(UpdateButton(frm).Enabled);
@@ -72,7 +72,7 @@ namespace UpdateApp.Tests
         {
             Assert.IsTrue(Show().IsDisposed, "没有参数");
             Assert.IsTrue(Show(Arg("1.0.0.0", TestServer.NothingListening)).IsDisposed, "更新列表不可达");
-            Assert.IsTrue(Show(Arg("1.0.1.0", TestServer.Url)).IsDisposed, "版本号一致");
+            Assert.IsTrue(Show(Arg("1.0.10.0", TestServer.Url)).IsDisposed, "版本号一致");
         }
 
         [Test]

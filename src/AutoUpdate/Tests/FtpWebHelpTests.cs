@@ -27,6 +27,7 @@ namespace UpdateApp.Tests
                 Assert.AreEqual("更新文件", File.ReadAllText(Path.Combine(outDir, "f.txt")));
 
                 Assert.Throws<WebException>(() => FtpWebHelp.Download("user", "wrong", ftpPath, "f.txt", outDir));
+                Assert.AreEqual("更新文件", File.ReadAllText(Path.Combine(outDir, "f.txt")), "下载失败时保留原文件");
             }
             finally
             {
