@@ -143,10 +143,8 @@ namespace UpdateApp
             bool result = false;
             try
             {
-                string url = pUrl;
-
                 string updateList = "";
-                HttpHelper.GetResponse(ref updateList, pUrl, "GET", string.Empty, url);
+                HttpHelper.GetResponse(ref updateList, pUrl, "GET", string.Empty, pUrl);
                 pXmlDoc = new XmlDocument();
                 pXmlDoc.LoadXml(updateList);
 
@@ -202,8 +200,7 @@ namespace UpdateApp
                 string url = ServerUrl + pFileName;
                 HttpWebRequest req = (HttpWebRequest)WebRequest.Create(url);
                 HttpWebResponse res = (HttpWebResponse)req.GetResponse();
-                int conLength = (int)res.ContentLength;
-                Pro_Bar.Maximum = conLength;
+                Pro_Bar.Maximum = (int)res.ContentLength;
 
                 srm = res.GetResponseStream();
                 sfm = new FileStream(tempFile, FileMode.Create);

@@ -45,7 +45,7 @@ namespace UpdateApp
         //返回程序集所在目录
         public static string getDllPath()
         {
-            return Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location.ToString());
+            return Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
         }
     }
 }

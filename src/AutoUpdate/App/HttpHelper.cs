@@ -125,8 +125,7 @@ namespace UpdateApp
                 }
 
                 HttpWebResponse response = (HttpWebResponse)request.GetResponse();
-                Stream dataStream = response.GetResponseStream();
-                return dataStream;
+                return response.GetResponseStream();
             }
             catch (Exception)
             {
@@ -159,8 +158,7 @@ namespace UpdateApp
                 request.CachePolicy = rcp;
 
                 HttpWebResponse response = (HttpWebResponse)request.GetResponse();
-                Stream responseStream = response.GetResponseStream();
-                return responseStream;
+                return response.GetResponseStream();
             }
             catch
             {
