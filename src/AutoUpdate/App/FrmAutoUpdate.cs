@@ -137,7 +137,7 @@ namespace UpdateApp
         /// <summary>
         /// 下载更新xml包文件
         /// </summary>
-        /// <param name="updateXmlDoc"></param>
+        /// <param name="pXmlDoc"></param>
         private bool DownUpdateList(string pUrl, ref XmlDocument pXmlDoc)
         {
             bool result = false;
@@ -180,7 +180,7 @@ namespace UpdateApp
         /// <summary>
         /// 根据文件名下载文件
         /// </summary>
-        /// <param name="FileName"></param>
+        /// <param name="pFileName"></param>
         private bool DownAppFile(string pFileName)
         {
             bool result = false;
